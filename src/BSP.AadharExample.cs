@@ -141,6 +141,23 @@ public class Bios
 [GeneratedCode("xsd", "4.0.30319.1")]
 [DebuggerStepThrough]
 [DesignerCategory("code")]
+[XmlType(TypeName = "Bio", Namespace = "http://www.uidai.gov.in/authentication/uid-auth-request-data/1.0")]
+public class BiometricEntry
+{
+    [XmlAttribute("type")]
+    public bioMetricType Type { get; set; }
+
+    [XmlAttribute("posh")]
+    public BiometricPosition Position { get; set; }
+
+    [XmlText(DataType = "base64Binary")]
+    public byte[] Value { get; set; }
+}
+
+[Serializable]
+[GeneratedCode("xsd", "4.0.30319.1")]
+[DebuggerStepThrough]
+[DesignerCategory("code")]
 [XmlType(TypeName = "Pfa", Namespace = "http://www.uidai.gov.in/authentication/uid-auth-request-data/1.0")]
 public class FuzzyAttributes
 {
@@ -336,7 +353,7 @@ public class AuthData
 {
     public AuthData()
     {
-        AuthDataKind = DataType.X;
+        AuthDataKind = DataType.Xml;
     }
 
     [XmlAttribute("type")]

@@ -11,7 +11,7 @@ namespace FenvaRo
         public class Request
         {
             public string q { get; set; }
-            public info info { get; set; }
+            public DeviceInfoBundle info { get; set; }
         }
         public class Response
         {

@@ -9,7 +9,7 @@ namespace FenvaRo
             /// This is the same info type that InitAPI.Request carries, so both requests share its
             /// shape.
             /// </summary>
-            public info info { get; set; }
+            public DeviceInfoBundle info { get; set; }
             public string env { get; set; }
             public string device_public_key { get; set; }
         }
