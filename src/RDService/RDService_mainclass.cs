@@ -1,18 +1,23 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Linq;
 using System.Net.Sockets;
+using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using System.Xml;
 using System.Xml.Serialization;
+using FenvaRo;
+using Newtonsoft.Json;
 using NITGEN.SDK.NBioBSP;
 
 namespace RDService
 {
     /// <summary>
-    /// The service's work: loads the settings and the device record, then answers the RD service
-    /// methods on 127.0.0.1:RD_SERVICE_PORT until its thread is aborted.
+    /// The service's work: loads the settings and the device record, sends Init to the management
+    /// server, hosts the tray's WCF contracts, then answers the RD service methods on
+    /// 127.0.0.1:RD_SERVICE_PORT until its thread is aborted.
     /// </summary>
     class RDService_mainclass
     {
@@ -21,6 +26,7 @@ namespace RDService
         public static void Main_start()
         {
             Socket listener = null;
+            ServiceHost host = null;
             try
             {
                 loger.WriteLog("sts", "Main_start");
@@ -28,6 +34,12 @@ namespace RDService
                 globcls.serialnumber_node_obj_P = globcls.db_obj.LoadNode();
                 if (Scanner.IsConnected())
                     globcls.serialnumber_node_obj_P.SR_Number = Scanner.SerialNumber();
+                Init();
+
+                host = new ServiceHost(typeof(WCF_Server), new Uri("http://127.0.0.1:" + globcls.db_obj.WCF_PORT + "/"));
+                host.AddServiceEndpoint(typeof(IRegister), new BasicHttpBinding(), "IRegister");
+                host.AddServiceEndpoint(typeof(ITestContract), new BasicHttpBinding(), "ITestContract");
+                host.Open();
 
                 listener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 listener.Bind(new IPEndPoint(IPAddress.Loopback, int.Parse(globcls.db_obj.RD_SERVICE_PORT)));
@@ -52,7 +64,95 @@ namespace RDService
             {
                 if (listener != null)
                     listener.Close();
+                if (host != null)
+                    host.Abort();
             }
+        }
+
+        /// <summary>
+        /// The licence answer from the management server, kept in globcls.InitAPIResponse and in the
+        /// device record. A server that does not answer is logged and the service goes on.
+        /// </summary>
+        private static void Init()
+        {
+            try
+            {
+                InitAPI.Response r = Post<InitAPI.Response>(new InitAPI.Request { q = "init", info = Bundle() });
+                globcls.InitAPIResponse = r;
+                serialnumber_node node = globcls.serialnumber_node_obj_P;
+                node.result_code_init = r.result_code.ToString();
+                node.result_init = r.result;
+                node.activation_link = r.activation_link;
+                InitAPI.data data = r.obj_data ?? new InitAPI.data();
+                if (data.obj_activation_info != null)
+                {
+                    node.activation_client = data.obj_activation_info.client;
+                    node.activation_from = data.obj_activation_info.from;
+                    node.activation_to = data.obj_activation_info.to;
+                    node.activation_days_for_warning = data.obj_activation_info.days_for_warning.ToString();
+                    node.activation_warning_msg = data.obj_activation_info.warning_msg;
+                    node.activation_link = data.obj_activation_info.activation_link ?? node.activation_link;
+                }
+                if (data.obj_otpv_info != null)
+                {
+                    node.otp_phone_no = data.obj_otpv_info.phone_no;
+                    node.otp_from = data.obj_otpv_info.from;
+                    node.otp_to = data.obj_otpv_info.to;
+                    node.otp_days_for_warning = data.obj_otpv_info.days_for_warning.ToString();
+                    node.otp_warning_msg = data.obj_otpv_info.warning_msg;
+                }
+                if (data.obj_version_info != null)
+                {
+                    node.version_code = data.obj_version_info.version_code;
+                    node.version_path = data.obj_version_info.path;
+                    node.version_days_for_warning = data.obj_version_info.days_for_warning.ToString();
+                    node.version_warning_msg = data.obj_version_info.warning_msg;
+                }
+                globcls.db_obj.SaveNode(node);
+                loger.WriteLog("sts", "Init " + r.result_code + " " + r.result);
+            }
+            catch (Exception ex)
+            {
+                loger.WriteLog("err", "Init " + ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Posts the request as JSON to the management server's URL from the settings.
+        /// </summary>
+        public static T Post<T>(object request)
+        {
+            using (WebClient client = new WebClient())
+            {
+                client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                return JsonConvert.DeserializeObject<T>(client.UploadString(globcls.db_obj.SERVER_URL, JsonConvert.SerializeObject(request)));
+            }
+        }
+
+        /// <summary>
+        /// What the management server is told about this scanner, service and machine.
+        /// </summary>
+        public static DeviceInfoBundle Bundle()
+        {
+            return new DeviceInfoBundle
+            {
+                device_info = new device_info { serial_no = globcls.serialnumber_node_obj_P.SR_Number },
+                rds_info = new rds_info
+                {
+                    uidai_dpid = globcls.db_obj.dpId,
+                    uidai_mi = globcls.db_obj.mi,
+                    uidai_rds_ver = globcls.db_obj.rdsVer,
+                    internal_ver_name = "1.0.3",
+                    internal_ver_code = "1.0.34",
+                },
+                machine_info = new machine_info
+                {
+                    os = Environment.OSVersion.Platform.ToString(),
+                    os_ver = Environment.OSVersion.Version.ToString(),
+                    machine_id = Environment.MachineName,
+                    machine_ip = Dns.GetHostAddresses(Dns.GetHostName()).First(a => a.AddressFamily == AddressFamily.InterNetwork).ToString(),
+                },
+            };
         }
 
         private static void AcceptCallback(IAsyncResult ar)
@@ -148,7 +248,7 @@ namespace RDService
         /// </summary>
         public static DeviceInfo DeviceInfo(string env)
         {
-            FenvaRo.serialnumber_node node = globcls.serialnumber_node_obj_P;
+            serialnumber_node node = globcls.serialnumber_node_obj_P;
             return new DeviceInfo
             {
                 DeviceProviderId = globcls.db_obj.dpId,
