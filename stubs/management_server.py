@@ -102,5 +102,6 @@ if __name__ == "__main__":
     settings = configparser.ConfigParser()
     settings.read(os.path.join(HERE, "..", "Settings.ini"))
     port = urlparse(settings["RDService"]["SERVER_URL"]).port
+    server = ThreadingHTTPServer(("127.0.0.1", port), Handler)
     print("management server stand-in on 127.0.0.1:%d" % port, flush=True)
-    ThreadingHTTPServer(("127.0.0.1", port), Handler).serve_forever()
+    server.serve_forever()

@@ -164,6 +164,10 @@ namespace RDService
                 state.workSocket = ((Socket)ar.AsyncState).EndAccept(ar);
                 state.workSocket.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0, ReadCallback, state);
             }
+            catch (ObjectDisposedException)
+            {
+                // The listener was closed: the service is stopping.
+            }
             catch (Exception ex)
             {
                 loger.WriteLog("err", "AcceptCallback " + ex.ToString());
