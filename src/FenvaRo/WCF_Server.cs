@@ -76,9 +76,12 @@ namespace FenvaRo
 
         public int Remake_RD_TrayConnection(int a, int b) { return Scanner.IsConnected() ? 1 : 0; }
 
+        /// <summary>
+        /// The CAPTURE path with fCount a and timeout b; answers the PidData XML.
+        /// </summary>
         public string capture_face(int a, int b)
         {
-            throw new System.NotImplementedException();
+            return RDService_mainclass.Capture("<PidOptions ver=\"1.0\"><Opts fCount=\"" + a + "\" timeout=\"" + b + "\"/></PidOptions>");
         }
 
         public string glob_update(string key, string value)

@@ -68,7 +68,7 @@ namespace RDService
         {
             // This format always yields 19 characters. decrypt depends on that when it splits off
             // the first 19 bytes.
-            return DateTime.Now.ToString("yyyy-MM-dd'T'hh:mm:ss");
+            return DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:ss");
         }
 
         /**

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Linq;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
@@ -10,6 +13,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using FenvaRo;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using NITGEN.SDK.NBioBSP;
 
 namespace RDService
@@ -229,6 +233,9 @@ namespace RDService
                 case "DEVICEINFO":
                     answer = Serialize(DeviceInfo("P"));
                     break;
+                case "CAPTURE":
+                    answer = Capture(body);
+                    break;
                 case "OPTIONS":
                     answer = "";
                     break;
@@ -264,10 +271,106 @@ namespace RDService
             };
         }
 
+        /// <summary>
+        /// PidOptions in, PidData XML out: the fingers captured into a Pid, encrypted under a new
+        /// session key for the env's UIDAI certificate. A failure answers a PidData with only Resp.
+        /// </summary>
+        public static string Capture(string pidOptions)
+        {
+            pid_option opt;
+            BiometricPosition posh;
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml(pidOptions);
+                XmlElement opts = (XmlElement)doc.SelectSingleNode("/PidOptions/Opts");
+                Func<string, string, string> attr = (name, dflt) => opts.HasAttribute(name) ? opts.GetAttribute(name) : dflt;
+                opt = new pid_option
+                {
+                    fCount = int.Parse(attr("fCount", "1")),
+                    fType = int.Parse(attr("fType", "0")),
+                    format = int.Parse(attr("format", "0")),
+                    pidVer = attr("pidVer", "2.0"),
+                    timeout = int.Parse(attr("timeout", "10000")),
+                    posh = attr("posh", "UNKNOWN"),
+                    env = attr("env", "P"),
+                    wadh = attr("wadh", null),
+                };
+                posh = (BiometricPosition)Enum.Parse(typeof(BiometricPosition), opt.posh);
+                if (opt.fCount < 1 || opt.fType < 0 || opt.fType > 2)
+                    throw new FormatException("fCount " + opt.fCount + ", fType " + opt.fType);
+            }
+            catch (Exception ex)
+            {
+                loger.WriteLog("err", "Capture PidOptions " + ex.Message);
+                return CaptureError("100", "Invalid PidOptions");
+            }
+            globcls.pid_option_obj = opt;
+            if (opt.format != 0)
+                return CaptureError("140", "Unsupported format " + opt.format);
+            if (!Scanner.IsConnected())
+                return CaptureError("720", "Device not ready");
+            string uidaiCert = (string)JObject.FromObject(globcls.serialnumber_node_obj_P)["uidai_cert_" + opt.env];
+            if (string.IsNullOrEmpty(uidaiCert))
+                return CaptureError("740", "Device not registered for env " + opt.env);
+
+            List<BiometricEntry> bios = new List<BiometricEntry>();
+            List<string> nmPoints = new List<string>();
+            int quality = 0;
+            try
+            {
+                for (int i = 0; i < opt.fCount; i++)
+                {
+                    FingerCapture finger = Scanner.Capture(i);
+                    if (opt.fType != 1)
+                        bios.Add(new BiometricEntry { Type = bioMetricType.FMR, Position = posh, Value = finger.Fmr });
+                    if (opt.fType != 0)
+                        bios.Add(new BiometricEntry { Type = bioMetricType.FIR, Position = posh, Value = finger.Fir });
+                    nmPoints.Add(finger.Minutiae.ToString());
+                    quality += finger.Quality;
+                }
+            }
+            catch (Exception ex)
+            {
+                loger.WriteLog("err", "Capture " + ex.Message);
+                return CaptureError("730", "Capture failed");
+            }
+
+            Pid pid = new Pid { Timestamp = DateTime.Now, Version = opt.pidVer, AuthDataHash = opt.wadh, Bios = new Bios { Records = bios.ToArray() } };
+            byte[] pidBytes = Encoding.UTF8.GetBytes(Serialize(pid));
+            AesGcmCipher cipher = new AesGcmCipher();
+            byte[] sessionKey = cipher.generateSessionKey();
+            string ts = cipher.getCurrentISOTimeInUTF8();
+            X509Certificate2 uidai = new X509Certificate2(Convert.FromBase64String(uidaiCert));
+            PidData pidData = new PidData
+            {
+                Resp = new Resp
+                {
+                    errCode = "0",
+                    errInfo = "Capture Success",
+                    fCount = opt.fCount.ToString(),
+                    fType = opt.fType.ToString(),
+                    nmPoints = string.Join(",", nmPoints),
+                    qScore = (quality / opt.fCount).ToString(),
+                },
+                DeviceInfo = DeviceInfo(opt.env),
+                Skey = new Skey_ { CertificateIdentifier = uidai.NotAfter.ToString("yyyyMMdd"), Value = uidai.GetRSAPublicKey().Encrypt(sessionKey, RSAEncryptionPadding.Pkcs1) },
+                Hmac = cipher.encryptDecryptUsingSessionKey(true, sessionKey, cipher.generateIv(ts), cipher.generateAad(ts), cipher.generateHash(pidBytes)),
+                Data = new AuthData { Value = cipher.encrypt(pidBytes, sessionKey, ts) },
+            };
+            return Serialize(pidData);
+        }
+
+        private static string CaptureError(string errCode, string errInfo)
+        {
+            return Serialize(new PidData { Resp = new Resp { errCode = errCode, errInfo = errInfo } });
+        }
+
         public static string Serialize(object o)
         {
+            XmlRootAttribute root = (XmlRootAttribute)Attribute.GetCustomAttribute(o.GetType(), typeof(XmlRootAttribute));
             XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
-            ns.Add("", "");
+            ns.Add("", root == null ? "" : root.Namespace);
             StringWriter sw = new StringWriter();
             using (XmlWriter w = XmlWriter.Create(sw, new XmlWriterSettings { OmitXmlDeclaration = true }))
                 new XmlSerializer(o.GetType()).Serialize(w, o, ns);
