@@ -267,7 +267,7 @@ namespace RDService
                 DeviceServiceVersion = globcls.db_obj.rdsVer,
                 ModelId = globcls.db_obj.mi,
                 DeviceCode = node.DeviceCode,
-                ModelCertificate = env == "S" ? node.MachineCodeS : env == "PP" ? node.MachineCodePp : node.MachineCodeP,
+                ModelCertificate = (string)JObject.FromObject(node)["mc_" + env],
             };
         }
 
