@@ -23,8 +23,7 @@ namespace RDService
 
         /// <summary>
         /// Stops a running copy of the service and then uninstalls the existing registration so the
-        /// new install can proceed. A failure to stop aborts the install, while uninstall failures
-        /// are ignored.
+        /// new install can proceed. A failure to stop or to uninstall aborts the install.
         /// </summary>
         private void ProjectInstaller_BeforeInstall(object sender, InstallEventArgs e)
         {
@@ -36,10 +35,11 @@ namespace RDService
                 {
                     if (sc.Status != ServiceControllerStatus.Stopped && sc.Status != ServiceControllerStatus.StopPending)
                     {
-                        // Stop only sends the request. It does not wait for the service to reach
-                        // Stopped.
                         sc.Stop();
                     }
+                    // Stop only sends the request: wait for Stopped, or the uninstall below only
+                    // marks the running service for deletion and the new install fails.
+                    sc.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
                 }
             }
             catch (Exception ex)
@@ -67,9 +67,9 @@ namespace RDService
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                throw new InstallException(ex.Message.ToString());
             }
         }
 
@@ -112,6 +112,7 @@ namespace RDService
                     {
                         sc.Stop();
                     }
+                    sc.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
                 }
             }
             catch (Exception ex)
