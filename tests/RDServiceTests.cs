@@ -108,6 +108,7 @@ namespace RDService.Tests
             AesGcmCipher cipher = new AesGcmCipher();
             byte[] key = cipher.generateSessionKey();
             string ts = cipher.getCurrentISOTimeInUTF8();
+            Assert.InRange(DateTime.Now - DateTime.ParseExact(ts, "yyyy-MM-dd'T'HH:mm:ss", null), TimeSpan.Zero, TimeSpan.FromMinutes(1));
             byte[] data = System.Text.Encoding.UTF8.GetBytes("<Pid/>");
             byte[] encrypted = cipher.encrypt(data, key, ts);
             byte[] hmac = cipher.encryptDecryptUsingSessionKey(true, key, cipher.generateIv(ts), cipher.generateAad(ts), cipher.generateHash(data));
