@@ -40,7 +40,7 @@ namespace RDService.Tests
             Assert.Equal("2", pidData.Resp.fCount);
             Assert.Equal("32,27", pidData.Resp.nmPoints);
             Assert.Equal("72", pidData.Resp.qScore);
-            Assert.Equal(globcls.serialnumber_node_obj_P.MachineCodeP, pidData.DeviceInfo.ModelCertificate);
+            Assert.Equal(globcls.serialnumber_node_obj_P.ModelCertificateP, pidData.DeviceInfo.ModelCertificate);
 
             AsymmetricKeyParameter uidaiKey;
             using (StreamReader pem = File.OpenText(Path.Combine(ServiceFixture.Stubs, "uidai_key.pem")))

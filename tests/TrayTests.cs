@@ -53,7 +53,7 @@ namespace RDService.Tests
             serialnumber_node stored = globcls.db_obj.LoadNode();
             Assert.Equal("9876543210", stored.otp_phone_no);
             Assert.Equal("0", stored.result_code_reg_S);
-            Assert.NotEmpty(stored.MachineCodeS);
+            Assert.NotEmpty(stored.ModelCertificateS);
             Assert.NotEmpty(stored.uidai_cert_S);
             Assert.NotEmpty(stored.KP_private_S);
             Assert.Equal(stored.DeviceCode, ServiceFixture.Channel<ITestContract>("ITestContract").UI_update("dc"));

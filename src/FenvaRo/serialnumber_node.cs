@@ -36,25 +36,25 @@ namespace FenvaRo
         public string result_code_reg_P { get; set; }
         public string result_reg_P { get; set; }
         /// <summary>
-        /// The _P, _S and _PP groups repeat one layout side by side: a result code, a machine code,
-        /// a certificate and a key pair string each.
+        /// The _P, _S and _PP groups repeat one layout side by side: a result code, a model certificate
+        /// (mc), a UIDAI certificate and a key pair string each.
         /// </summary>
         [JsonProperty("mc_P")]
-        public string MachineCodeP { get; set; }
+        public string ModelCertificateP { get; set; }
         public string uidai_cert_P { get; set; }
         public string KP_private_P { get; set; }
         public string KP_public_P { get; set; }
         public string result_code_reg_S { get; set; }
         public string result_reg_S { get; set; }
         [JsonProperty("mc_S")]
-        public string MachineCodeS { get; set; }
+        public string ModelCertificateS { get; set; }
         public string uidai_cert_S { get; set; }
         public string KP_private_S { get; set; }
         public string KP_public_S { get; set; }
         public string result_code_reg_PP { get; set; }
         public string result_reg_PP { get; set; }
         [JsonProperty("mc_PP")]
-        public string MachineCodePp { get; set; }
+        public string ModelCertificatePp { get; set; }
         public string uidai_cert_PP { get; set; }
         public string KP_private_PP { get; set; }
         public string KP_public_PP { get; set; }
