@@ -17,29 +17,28 @@ namespace RDService
         /// The path is rebuilt on every call from the base directory. The API's return value is
         /// ignored, so a failed write goes unnoticed.
         /// </summary>
-        public static void WriteSettingFromINI(String Heder, String Subheder, String data)
+        public static void WriteSettingFromINI(String section, String key, String data)
         {
             ini_file = AppDomain.CurrentDomain.BaseDirectory + "\\Settings.ini";
-            StringBuilder sb = new StringBuilder(500);
-            WritePrivateProfileString(Heder, Subheder, data, ini_file);
+            WritePrivateProfileString(section, key, data, ini_file);
         }
 
-        public static String ReadSettingFromINI(String Heder, String Subheder)
+        public static String ReadSettingFromINI(String section, String key)
         {
             string file = AppDomain.CurrentDomain.BaseDirectory + "\\Settings.ini";
             StringBuilder sb = new StringBuilder(500);
             // Values longer than the 500-character buffer come back truncated. A missing section
             // or key returns an empty string, because the default is "".
-            uint gsd = GetPrivateProfileString(Heder, Subheder, "", sb, (uint)sb.Capacity, file);
+            GetPrivateProfileString(section, key, "", sb, (uint)sb.Capacity, file);
             return sb.ToString();
         }
 
-        public static String ReadSettingFromCSVINI(String Heder, String Subheder)
+        public static String ReadSettingFromCSVINI(String section, String key)
         {
             // Same lookup as ReadSettingFromINI, but in csvSettings.ini.
             string file = AppDomain.CurrentDomain.BaseDirectory + "\\csvSettings.ini";
             StringBuilder sb = new StringBuilder(500);
-            uint gsd = GetPrivateProfileString(Heder, Subheder, "", sb, (uint)sb.Capacity, file);
+            GetPrivateProfileString(section, key, "", sb, (uint)sb.Capacity, file);
 
             return sb.ToString();
         }
