@@ -152,9 +152,7 @@ namespace RDService
 
                 for (int i = 0; i < hexString.Length; i += 2)
                 {
-                    String hs = string.Empty;
-
-                    hs = hexString.Substring(i, 2);
+                    String hs = hexString.Substring(i, 2);
                     // Each hex pair becomes one character with that code. Any parse failure prints
                     // the message and returns an empty string.
                     uint decval = System.Convert.ToUInt32(hs, 16);
@@ -197,7 +195,7 @@ namespace RDService
                 results[k] += (byte)java.lang.Character.digit(data.ElementAt(i++), 16);
                 k++;
             }
-            return (results);
+            return results;
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace RDService
             }
             catch (Exception ex)
             {
-                throw new InstallException(ex.Message.ToString());
+                throw new InstallException(ex.Message);
             }
 
             try
@@ -56,7 +56,6 @@ namespace RDService
                     if (service.ServiceName == serviceInstaller1.ServiceName)
                     {
                         var installer = new System.ServiceProcess.ServiceInstaller();
-                        installer.Context = new System.Configuration.Install.InstallContext();
                         installer.Context = this.Context;
                         // This name must match serviceInstaller1.ServiceName in
                         // InitializeComponent. Changing one without the other leaves the old
@@ -69,7 +68,7 @@ namespace RDService
             }
             catch (Exception ex)
             {
-                throw new InstallException(ex.Message.ToString());
+                throw new InstallException(ex.Message);
             }
         }
 
@@ -117,7 +116,7 @@ namespace RDService
             }
             catch (Exception ex)
             {
-                throw new InstallException(ex.Message.ToString());
+                throw new InstallException(ex.Message);
             }
         }
 
